@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface RentanorVehicleDriver
+{
+    void VehicleEnter(RentanorVehicleController vehicle);
+    void VehicleUpdate(RentanorVehicleController vehicle);
+    void VehicleExit(RentanorVehicleController vehicle);
+}
