@@ -122,4 +122,29 @@ public class SceneTests
         Run(scene, "e");
         Assert.False(scene.car.IsDriverSeatOccupied());
     }
+
+    [Fact]
+    public void IgnitionSwitchesTheEngineAndOnlyARunningEngineDrives()
+    {
+        Scene scene = Run(Seated(), "w");
+        Assert.All(scene.wheels, wheel => Assert.Equal(0, wheel.motorTorque));
+
+        Run(scene, "w,i");
+        Assert.True(scene.engine.IsEngineOn());
+        Assert.Equal(new[] { 0f, 0f, 400f, 400f }, scene.wheels.Select(wheel => wheel.motorTorque));
+
+        Run(Run(scene, "w"), "w,i");
+        Assert.False(scene.engine.IsEngineOn());
+        Assert.All(scene.wheels, wheel => Assert.Equal(0, wheel.motorTorque));
+    }
+
+    [Fact]
+    public void LSwitchesTheLightOnAndOff()
+    {
+        Scene scene = Run(Seated(), "l");
+        Assert.True(scene.engine.IsLightOn());
+
+        Run(Run(scene, ""), "l");
+        Assert.False(scene.engine.IsLightOn());
+    }
 }

@@ -26,6 +26,8 @@ public class RentanorVehicleEngine : MonoBehaviour
     public float engineBrakeTorque;
     public float engineSteeringAngle;
     public bool engineHandbrakeOn;
+    public bool engineOn;
+    public bool engineLightOn;
 
     // Vehicle Info Usables
     public float engineMaxRpm;
@@ -53,8 +55,8 @@ public class RentanorVehicleEngine : MonoBehaviour
             // Accelerator
             if (vehicleAxleInfo.motor == true)
             {
-                vehicleAxleInfo.leftWheel.motorTorque = engineMotorTorque;
-                vehicleAxleInfo.rightWheel.motorTorque = engineMotorTorque;
+                vehicleAxleInfo.leftWheel.motorTorque = engineOn ? engineMotorTorque : 0.0f;
+                vehicleAxleInfo.rightWheel.motorTorque = engineOn ? engineMotorTorque : 0.0f;
             }
 
             // Brake Magic
@@ -137,12 +139,12 @@ public class RentanorVehicleEngine : MonoBehaviour
 
     public void SetEngineOn(bool State)
     {
-
+        engineOn = State;
     }
 
     public bool IsEngineOn()
     {
-        return false;
+        return engineOn;
     }
 
     public void SetHandBrakeOn(bool State)
@@ -157,12 +159,12 @@ public class RentanorVehicleEngine : MonoBehaviour
 
     public void SetLightOn(bool State)
     {
-
+        engineLightOn = State;
     }
 
     public bool IsLightOn()
     {
-        return false;
+        return engineLightOn;
     }
 
     public float GetEngineRPM()
