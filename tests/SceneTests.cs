@@ -147,4 +147,21 @@ public class SceneTests
         Run(Run(scene, ""), "l");
         Assert.False(scene.engine.IsLightOn());
     }
+
+    [Fact]
+    public void EngineRpmIsTheWheelsAverageAndReadsTheCurvesThere()
+    {
+        Scene scene = new Scene();
+        float[] rpm = { 400, 600, 500, 500 };
+        for (int i = 0; i < 4; i++)
+        {
+            scene.wheels[i].rpm = rpm[i];
+        }
+        Run(scene, "", 10);
+
+        // 500 of engineMaxRpm 1000: the steering curve falls from 1 to 0.25, the downforce curve rises from 0 to 1.
+        Assert.Equal(500, scene.engine.GetEngineRPM(), 0.001);
+        Assert.Equal(30 * 0.625, scene.engine.GetMaxSteerDegrees(), 0.001);
+        Assert.Equal(50 * 0.5, scene.engine.vehicleDownwardForce, 0.001);
+    }
 }

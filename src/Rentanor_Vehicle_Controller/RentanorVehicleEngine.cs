@@ -50,6 +50,7 @@ public class RentanorVehicleEngine : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        engineRpm = 0.0f;
         foreach (RentanorVehicleAxleInfo vehicleAxleInfo in vehicleAxleInfos)
         {
             // Accelerator
