@@ -44,9 +44,14 @@ public class Scene
         cameraObject.transform.position = new Vector3(0, 3, -5);
         cameraObject.transform.LookAt(playerObject.transform);
         player.playerCameraController = camera;
+        Car(0);
+    }
 
+    // Builds a car at (x, 0, 6) and makes it the scene's car.
+    public void Car(float x)
+    {
         GameObject carObject = new GameObject();
-        carObject.transform.position = new Vector3(0, 0, 6);
+        carObject.transform.position = new Vector3(x, 0, 6);
         Rigidbody body = carObject.AddComponent<Rigidbody>();
         car = carObject.AddComponent<RentanorVehicleController>();
         engine = carObject.AddComponent<RentanorVehicleEngine>();

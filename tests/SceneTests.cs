@@ -79,6 +79,21 @@ public class SceneTests
     }
 
     [Fact]
+    public void EEntersOneOfTwoNearCarsAndGetsOutOfIt()
+    {
+        Scene scene = new Scene();
+        RentanorVehicleController first = scene.car;
+        scene.Car(1);
+        Run(Run(Run(scene, "w", 30), "e"), "");
+        Assert.Same(first.vehicleDriverSeat.transform, scene.player.transform.parent);
+        Assert.False(scene.car.IsDriverSeatOccupied());
+
+        Run(scene, "e");
+        Assert.True(scene.player.playerOnFoot);
+        Assert.False(first.IsDriverSeatOccupied() || scene.car.IsDriverSeatOccupied());
+    }
+
+    [Fact]
     public void DrivingReachesTheWheelsAndTheCarViewFollowsTheCar()
     {
         Scene scene = Run(Run(Seated(), "i"), "w,d");

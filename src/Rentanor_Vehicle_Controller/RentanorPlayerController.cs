@@ -114,7 +114,7 @@ public class RentanorPlayerController : MonoBehaviour, RentanorVehicleDriver
                         GameObject cachedColliderRoot = collider.transform.parent.parent.gameObject;
                         RentanorVehicleController cachedVehicleController = cachedColliderRoot.GetComponent<RentanorVehicleController>();
 
-                        if (cachedVehicleController != null)
+                        if (cachedVehicleController != null && playerOnFoot)
                         {
                             cachedVehicleController.VehicleEnter(this);
                         }

@@ -94,7 +94,7 @@ public class RentanorVehicleEngine : MonoBehaviour
         engineSteeringAngleMaxAtSpeed = engineSteerAngleCurve.Evaluate(engineRpm / engineMaxRpm) * engineSteeringAngleMax;
 
         vehicleDownwardForce = vehicleDownwardForceCurve.Evaluate(engineRpm / engineMaxRpm) * vehicleDownwardForceMax;
-        vehicleRigidbody.AddForce(0.0f, -vehicleDownwardForce, 0.0f, ForceMode.Acceleration);
+        vehicleRigidbody.AddForce(0.0f, -vehicleDownwardForce * Time.deltaTime, 0.0f, ForceMode.VelocityChange);
     }
 
     public void ApplyLocalPositionToVisuals(WheelCollider collider)

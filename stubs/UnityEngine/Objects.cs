@@ -153,7 +153,7 @@ public class Rigidbody : Component
     }
 }
 
-public enum ForceMode { Acceleration }
+public enum ForceMode { VelocityChange }
 
 public static class Physics
 {
