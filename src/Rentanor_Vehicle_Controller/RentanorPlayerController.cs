@@ -147,24 +147,24 @@ public class RentanorPlayerController : MonoBehaviour, RentanorVehicleDriver
 
     public void VehicleUpdate(RentanorVehicleController vehicle)
     {
-        RentanorVehicleEngine vehicelEngine = vehicle.vehicleEngine;
+        RentanorVehicleEngine vehicleEngine = vehicle.vehicleEngine;
 
-        vehicelEngine.Accelerate(Input.GetAxis("Accelerate"));
-        vehicelEngine.Steer(Input.GetAxis("Steer"));
+        vehicleEngine.Accelerate(Input.GetAxis("Accelerate"));
+        vehicleEngine.Steer(Input.GetAxis("Steer"));
 
         if (Input.GetButtonDown("Ignition"))
         {
-            vehicelEngine.SetEngineOn(!vehicelEngine.IsEngineOn());
+            vehicleEngine.SetEngineOn(!vehicleEngine.IsEngineOn());
         }
 
         if (Input.GetButtonDown("CarLight"))
         {
-            vehicelEngine.SetLightOn(!vehicelEngine.IsLightOn());
+            vehicleEngine.SetLightOn(!vehicleEngine.IsLightOn());
         }
 
         if (Input.GetButtonDown("Handbrake"))
         {
-            vehicelEngine.SetHandBrakeOn(!vehicelEngine.IsHandBrakeOn());
+            vehicleEngine.SetHandBrakeOn(!vehicleEngine.IsHandBrakeOn());
         }
 
         if (Input.GetButtonDown("VehicleEnter") && playerJustEnteredCar == false)
