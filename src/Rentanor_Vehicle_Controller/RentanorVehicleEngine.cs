@@ -118,18 +118,15 @@ public class RentanorVehicleEngine : MonoBehaviour
     public void Accelerate(float Strength)
     {
         engineMotorTorque = Strength * engineMotorTorqueMax;
-        engineMotorTorque = Strength * engineMotorTorqueMax;
     }
 
     public void Brake(float Strength)
     {
         engineBrakeTorque = Strength * engineBrakeTorqueMax;
-        engineBrakeTorque = Strength * engineBrakeTorqueMax;
     }
 
     public void Steer(float Strength)
     {
-        engineSteeringAngle = Strength * engineSteeringAngleMaxAtSpeed;
         engineSteeringAngle = Strength * engineSteeringAngleMaxAtSpeed;
     }
 
